@@ -7,9 +7,10 @@ namespace QuaraNo.Cms.Notify
 {
     public class AlertCmsMessageListener : CmsMessageBrokerListenerBase<AlertMessage>
     {
-        public AlertCmsMessageListener(IHostApplicationLifetime applicationLifetime, IMessageBroker broker)
+        public AlertCmsMessageListener(IHostApplicationLifetime applicationLifetime, IMessageBroker broker, ILogger<AlertCmsMessageListener> logger)
             : base(applicationLifetime, broker)
         {
+            Logger = logger;
             // Each alert received by the subscription loop is passed to OnAlert.
             onMessage = OnAlert;
         }

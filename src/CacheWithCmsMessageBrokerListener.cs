@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Hosting;
 using System.Collections.Generic;
+using QuaraNo.Common.Caching;
 using QuaraNo.Common.MessageBroker;
 using QuaraNo.Orm.Entities;
 

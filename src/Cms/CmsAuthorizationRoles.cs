@@ -1,0 +1,7 @@
+
+namespace QuaraNo.Cms.Authentication
+{
+    public enum CmsAuthorizationRoles
+    {
+    }
+}
