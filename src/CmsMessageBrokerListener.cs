@@ -74,7 +74,7 @@ namespace QuaraNo.Cms.Notify
 
             var subscribed = false;
             var timeOut = 1000;
-            var waitForActivation = new ManualResetEvent(false);
+            var waitForActivation = new ManualResetEventSlim(false);
             // LongRunning because the loop keeps its thread for the whole life of the listener.
             messageQueueTask = new Task(() =>
             {
@@ -112,7 +112,7 @@ namespace QuaraNo.Cms.Notify
 
             // The constructor blocks for up to 1000 ms. On timeout it carries on, and the task may
             // still subscribe later.
-            waitForActivation.WaitOne(timeOut);
+            waitForActivation.Wait(timeOut);
 
             if (!subscribed)
                 Logger?.LogWarning($"Listener task didn't subscribe within the timeout of {timeOut}ms");
