@@ -80,7 +80,7 @@ namespace QuaraNo.Cms.Notify
             {
                 // The subscription is disposed when the loop exits.
                 using (var subscription = Subscription = broker.Subscribe<T>())
-                using (var cancelToken = Cancel.Token.Register(() => Subscription.CancelWait()))
+                using (var cancelRegistration = Cancel.Token.Register(() => Subscription.CancelWait()))
                 {
                     subscribed = true;
                     waitForActivation.Set();
