@@ -1,4 +1,3 @@
-
 namespace QuaraNo.Cms.Authentication
 {
     public enum CmsAuthorizationRoles

@@ -1,4 +1,3 @@
-
 namespace QuaraNo.Orm.Entities
 {
     public interface iEntityField
